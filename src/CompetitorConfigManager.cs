@@ -1,0 +1,68 @@
+using System;
+using UnityEngine;
+using UniRx;
+using Zenject;
+using lornelin.inventory.core;
+
+/// <summary>
+/// Sets the rival's skills from the EnemyLevel of the current world and segment.
+/// </summary>
+public class CompetitorConfigManager : MonoBehaviour
+{
+    private PlayerCoreEngineConfig config;
+
+    private int CompetitorLevel = 1;
+    private int w = 1;
+    private int s = 1;
+
+    void Awake()
+    {
+        PlayerCharacter pc = GetComponent<PlayerCharacter>();
+        config = pc.PlayerCore.CurrentConfig;
+
+        // ObserveEveryValueChanged emits the current value right away, so both refreshes also run
+        // once during Awake.
+        GameData.Instance
+            .ObserveEveryValueChanged(gd => gd.CurrentSegmentId)
+            .Subscribe(RefreshSkillsOnSegment);
+
+        GameData.Instance
+            .ObserveEveryValueChanged(gd => gd.CurrentWorldId)
+            .Subscribe(RefreshSkillsOnWorld);
+    }
+
+    void Start()
+    {
+        ApplySkills();
+    }
+
+    private void RefreshSkillsOnWorld(int w)
+    {
+        this.w = w;
+        ReaplySkills();
+    }
+
+    private void RefreshSkillsOnSegment(int s)
+    {
+        this.s = s;
+        ReaplySkills();
+    }
+
+    private void ReaplySkills()
+    {
+        // w is 1-based and is indexed as w - 1; s is used as a 0-based index into the segment
+        // list.
+        CompetitorLevel = ConfigData.Current.WorldsConfig.WorldConfigList[w - 1].SegmentConfigList[s].EnemyLevel;
+        ApplySkills();
+    }
+
+    private void ApplySkills()
+    {
+        SkillsConfig options = new SkillsConfig();
+        // For example, level 10 gives 3 + floor(1.2) = 4 tap tries.
+        options.TapTries = 3 + Mathf.FloorToInt(0.12f * CompetitorLevel);
+        options.SpeedLevel = Mathf.RoundToInt(CompetitorLevel * 1);
+        options.BoostLevel = Mathf.RoundToInt(CompetitorLevel * 1);
+        config.ApplyFrom(options);
+    }
+}

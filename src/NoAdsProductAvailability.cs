@@ -1,0 +1,17 @@
+using UnityEngine;
+using UniRx;
+
+public class NoAdsProductAvailability : MonoBehaviour
+{
+    void Awake()
+    {
+        GameData.Instance.ObserveEveryValueChanged(a => a.PremiumMode).Subscribe(_SwitchNoAdsIcon);
+
+        _SwitchNoAdsIcon(GameData.Instance.PremiumMode);
+        Debug.LogFormat("<color=green>{0}</color>", "NoAdsProductAvailability -> Awake: Premium", GameData.Instance.PremiumMode);
+    }
+    void _SwitchNoAdsIcon(bool isPremium)
+    {
+        gameObject.SetActive(!isPremium);
+    }
+}
