@@ -17,5 +17,6 @@ public class ButtonSoundClick:MonoBehaviour
     {
         if (btn != null && !btn.IsInteractable())
             return;
+        SFX.Click();
     }
 }

@@ -370,8 +370,8 @@ public class GameData
     }
 
     /// <summary>
-    /// Seeds world 1 and the default settings. Only Reset and an explicitly null deserialization
-    /// call this.
+    /// Seeds world 1 and the default settings. Reset, a first start and an explicitly null
+    /// deserialization call this.
     /// </summary>
     private void Init()
     {
@@ -417,7 +417,7 @@ public class GameData
     private static GameData LoadOrCreate()
     {
         // PlayerPrefs returns the null default when the key is missing, so a missing save skips
-        // straight to the bare constructor.
+        // straight to the fresh defaults below.
         string saveStirng = PlayerPrefs.GetString(blockName, null);
         if (saveStirng != null)
         {
@@ -444,10 +444,9 @@ public class GameData
                 Debug.LogException(err);
             }
         }
-        // This path does not call Init, so Worlds is empty and defaults come only from the field
-        // initializers. SoundEnabled and VibroEnabled therefore start false, and dailyReward
-        // starts null.
+        // A first start, or a corrupt save, gets the same fresh defaults as Reset.
         var result = new GameData();
+        result.Init();
         result.Save();
         return result;
     }

@@ -20,6 +20,7 @@ public class LocalNotificationsManager : MonoBehaviour
         // Survives scene loads so the pause and quit hooks keep firing for the whole session.
         DontDestroyOnLoad(this);
 		generator = new Random();
+        gameData = GameData.Instance;
         ClearAllNotifications();
     }
 

@@ -93,7 +93,7 @@ public class TimingTapModel : IModelInput
         }
     }
 
-    public IObservable<Unit> OnDieSignalAsObservable()
+    public UniRx.IObservable<Unit> OnDieSignalAsObservable()
     {
         return FinishedSubject;
     }
