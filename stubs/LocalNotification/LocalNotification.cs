@@ -33,15 +33,13 @@ namespace lornelin.common
 
         public static void CancelNotification(int id)
         {
-            if (pending.RemoveAll(x => x.id == id) > 0)
-            {
-                Debug.Log("Notification cancelled: id " + id);
-            }
+            pending.RemoveAll(x => x.id == id);
+            Debug.Log("Notification cancelled: id " + id);
         }
 
         public static void ClearNotifications()
         {
-            pending.ForEach(x => Debug.Log("Notification cancelled: id " + x.id));
+            Debug.Log("Notifications cleared: " + pending.Count + " pending");
             pending.Clear();
         }
     }

@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using lornelin.common;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class StoreAndNotificationTests
+    {
+        [Fact]
+        public void NoAdsPurchaseIsAnsweredUnpaid()
+        {
+            var s = new Session();
+            Assert.Contains("[NoAds]", s.Do("click NoAds"));
+            Assert.Contains(s.Log, l => l.StartsWith("OnPurchaseFailed: FAIL. Product: 'no_ads'"));
+            Assert.False(GameData.Instance.PremiumMode);
+            Assert.Contains("[NoAds]", s.Do("wait 0.5"));
+        }
+
+        [Fact]
+        public void PaidPurchaseTurnsOnPremiumAndDropsTheAds()
+        {
+            var s = new Session(Session.MadeSave(g => g.tutorialIsNeeded = false));
+            Assert.True(UnityEngine.BaiduAds.BaiduAds.bannerAd.IsShown);
+            s.Do("click NoAds");
+            UnityPurchasing.Controller.TestCompletePaid(Purchaser.noAdsProductId);
+            Assert.True(GameData.Instance.PremiumMode);
+
+            Assert.DoesNotContain("[NoAds]", s.Do("wait 0.2"));
+            Assert.False(UnityEngine.BaiduAds.BaiduAds.bannerAd.IsShown);
+            Assert.Contains(s.Log, l => l.Contains("banner 163802 disposed"));
+            Assert.Contains(s.Log, l => l.Contains("interstitial 163800 disposed"));
+
+            s.Log.Clear();
+            BaiduAdManager.ShowInterstital();
+            BaiduAdManager.ShowBannerAd();
+            Assert.DoesNotContain(s.Log, l => l.Contains("shown"));
+        }
+
+        [Fact]
+        public void PauseSchedulesComeBackRemindersInsideTheDayWindowAndResumeCancelsThem()
+        {
+            DateTime first = DateTime.Today.AddDays(-3).AddHours(3.5);
+            var s = new Session(Session.MadeSave(g =>
+            {
+                g.tutorialIsNeeded = false;
+                g.FirstActivity = first;
+            }));
+            s.Do("pause");
+            var reminders = LocalNotification.pending.OrderBy(p => p.id).ToList();
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, reminders.Select(p => p.id));
+            var days = new[] { 4, 5, 6, 7, 15 };
+            var texts = Enumerable.Range(1, 6).Select(n => I2.Loc.LocalizationManager.GetTranslation("Notification_Text" + n)).ToList();
+            for (int i = 0; i < days.Length; i++)
+            {
+                DateTime expected = first.Date.AddDays(days[i]).AddHours(9.5);
+                Assert.InRange((reminders[i].due - expected).TotalSeconds, -2, 2);
+                Assert.Equal("Tap Run!", reminders[i].title);
+                Assert.Contains(reminders[i].message, texts);
+            }
+            Assert.Equal(5, GameData.Instance.LastLocalNotificationId);
+
+            s.Do("resume");
+            Assert.Empty(LocalNotification.pending);
+            s.Do("pause");
+            Assert.Equal(5, LocalNotification.pending.Count);
+            new Session(s.SaveFolder);
+            Assert.Empty(LocalNotification.pending);
+        }
+    }
+}
