@@ -49,8 +49,9 @@ namespace Game.Tests
             }));
             s.Do("pause");
             var reminders = LocalNotification.pending.OrderBy(p => p.id).ToList();
-            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, reminders.Select(p => p.id));
-            var days = new[] { 4, 5, 6, 7, 15 };
+            var days = new[] { 1, 2, 3, 4, 5, 6, 7, 15 }.Where(d => first.AddDays(d) > DateTime.Now).ToArray();
+            Assert.Equal(new[] { 4, 5, 6, 7, 15 }, days.Skip(days.Length - 5));
+            Assert.Equal(Enumerable.Range(0, days.Length), reminders.Select(p => p.id));
             var texts = Enumerable.Range(1, 6).Select(n => I2.Loc.LocalizationManager.GetTranslation("Notification_Text" + n)).ToList();
             for (int i = 0; i < days.Length; i++)
             {
@@ -59,12 +60,12 @@ namespace Game.Tests
                 Assert.Equal("Tap Run!", reminders[i].title);
                 Assert.Contains(reminders[i].message, texts);
             }
-            Assert.Equal(5, GameData.Instance.LastLocalNotificationId);
+            Assert.Equal(days.Length, GameData.Instance.LastLocalNotificationId);
 
             s.Do("resume");
             Assert.Empty(LocalNotification.pending);
             s.Do("pause");
-            Assert.Equal(5, LocalNotification.pending.Count);
+            Assert.Equal(days.Length, LocalNotification.pending.Count);
             new Session(s.SaveFolder);
             Assert.Empty(LocalNotification.pending);
         }
