@@ -39,6 +39,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BannerLoadErrorRetriesAtMostThreeTimesASecondApart()
+        {
+            var s = new Session(Session.MadeSave(g => g.tutorialIsNeeded = false));
+            s.Log.Clear();
+            for (int error = 1; error <= 4; error++)
+            {
+                UnityEngine.BaiduAds.BaiduAds.bannerAd.BannerAdError?.Invoke("no fill");
+                s.Do("wait 0.9");
+                Assert.Equal(error - 1, s.Log.Count(l => l == "[RequestBannerAd()]"));
+                s.Do("wait 0.2");
+                Assert.Equal(error < 4, UnityEngine.BaiduAds.BaiduAds.bannerAd.IsShown);
+            }
+            Assert.Equal(3, s.Log.Count(l => l == "[RequestBannerAd()]"));
+            Assert.False(UnityEngine.BaiduAds.BaiduAds.bannerAd.IsShown);
+        }
+
+        [Fact]
         public void PauseSchedulesComeBackRemindersInsideTheDayWindowAndResumeCancelsThem()
         {
             DateTime first = DateTime.Today.AddDays(-3).AddHours(3.5);
