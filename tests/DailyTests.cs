@@ -21,7 +21,7 @@ namespace Game.Tests
             Assert.Contains("UI/Daily/DailyDoubleReward: 120", screen);
             Assert.Contains("UI/Daily/Day1/Multiplier: x1", screen);
             Assert.Contains("UI/Daily/Day7/Multiplier: x4", screen);
-            Image Day(int n) => Session.Get<Image>(((DayItemUI[])Session.Get<DayItemUI[]>(Session.Find<DaysController>(), "days"))[n], "dayBackground");
+            Image Day(int n) => Session.Get<Image>(Session.Get<DayItemUI[]>(Session.Find<DaysController>(), "days")[n], "dayBackground");
             Assert.Equal("CurrentSprite", Day(0).sprite.name);
             Assert.Equal("ToCollectSprite", Day(1).sprite.name);
             Assert.False(UnityEngine.BaiduAds.BaiduAds.bannerAd.IsShown);

@@ -95,20 +95,9 @@ namespace UniRx
             return new Disposable(() => observers.Remove(observer));
         }
 
-        public void OnNext(T value) => observers.ToArray().ForEachSafe(o => o.OnNext(value));
-        public void OnError(Exception error) => observers.ToArray().ForEachSafe(o => o.OnError(error));
-        public void OnCompleted() => observers.ToArray().ForEachSafe(o => o.OnCompleted());
-    }
-
-    internal static class Safe
-    {
-        public static void ForEachSafe<T>(this T[] items, Action<T> action)
-        {
-            foreach (T item in items)
-            {
-                action(item);
-            }
-        }
+        public void OnNext(T value) => Array.ForEach(observers.ToArray(), o => o.OnNext(value));
+        public void OnError(Exception error) => Array.ForEach(observers.ToArray(), o => o.OnError(error));
+        public void OnCompleted() => Array.ForEach(observers.ToArray(), o => o.OnCompleted());
     }
 
     public static class ObservableExtensions

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
