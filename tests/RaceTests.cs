@@ -49,11 +49,12 @@ namespace Game.Tests
             var manager = Session.Find<GamePlayManager>();
             s.Do("tap");
             string early = s.Do("wait 0.5");
+            Assert.Contains("UI/TapTap/Tries: 1/3", early);
             string later = s.Do("wait 0.5");
             float Distance(string screen) => float.Parse(screen.Split('\n').First(l => l.StartsWith("UI/TapTap/Distance: ")).Substring(20).Trim(),
                 System.Globalization.CultureInfo.InvariantCulture);
             Assert.True(Distance(later) > Distance(early));
-            WaitForFinish(s);
+            s.WaitFor(() => manager.CurrentState == GamePlayManager.State.Finish);
 
             Assert.Equal(GamePlayManager.FinishState.PlayerLost, manager.FinishedState);
             Assert.True(Session.Find<CompetitorCharacter>().TravelDistance >= 150);
