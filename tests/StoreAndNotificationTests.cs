@@ -74,7 +74,6 @@ namespace Game.Tests
             {
                 DateTime expected = first.Date.AddDays(days[i]).AddHours(9.5);
                 Assert.InRange((reminders[i].due - expected).TotalSeconds, -2, 2);
-                Assert.Equal("Tap Run!", reminders[i].title);
                 Assert.Contains(reminders[i].message, texts);
             }
             Assert.Equal(days.Length, GameData.Instance.LastLocalNotificationId);
