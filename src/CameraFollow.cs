@@ -127,9 +127,9 @@ public class CameraFollow: MonoBehaviour
 		camTrans.position = Vector3.SmoothDamp(camTrans.position, playerPosition, ref camVelocity, mode.positionSmoothTime);
 
 		var rot = Quaternion.Euler(currPlayerRotation);
-		// Lerp clamps t to 0..1, so any rotationSmoothTime of 1 or more, like the default 3, snaps
-		// to the target each frame.
-		camTrans.rotation = Quaternion.Lerp(camTrans.rotation, rot, mode.rotationSmoothTime);
+		// Each frame closes a deltaTime / rotationSmoothTime share of the gap, so a larger
+		// rotationSmoothTime turns more slowly.
+		camTrans.rotation = Quaternion.Lerp(camTrans.rotation, rot, Time.deltaTime / mode.rotationSmoothTime);
 	}
 
 	public void ForceToMode( CameraModes mode ) {

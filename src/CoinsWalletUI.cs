@@ -27,7 +27,7 @@ public class CoinsWalletUI : MonoBehaviour {
         latestAmount = GameData.Instance.Coins;
         coinsLabel.text = GameData.Instance.Coins.ToString();
         GameData.Instance.ObserveEveryValueChanged(a => a.Coins)
-                        .Subscribe(OnCoinsChange);
+                        .Subscribe(OnCoinsChange).AddTo(this);
     }
 
     private void OnCoinsChange(int coins)

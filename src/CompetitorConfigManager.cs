@@ -24,11 +24,11 @@ public class CompetitorConfigManager : MonoBehaviour
         // once during Awake.
         GameData.Instance
             .ObserveEveryValueChanged(gd => gd.CurrentSegmentId)
-            .Subscribe(RefreshSkillsOnSegment);
+            .Subscribe(RefreshSkillsOnSegment).AddTo(this);
 
         GameData.Instance
             .ObserveEveryValueChanged(gd => gd.CurrentWorldId)
-            .Subscribe(RefreshSkillsOnWorld);
+            .Subscribe(RefreshSkillsOnWorld).AddTo(this);
     }
 
     void Start()

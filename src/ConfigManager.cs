@@ -17,6 +17,10 @@ public class ConfigManager : MonoBehaviour
         RemoteSettings.Updated += RS_Updated;
     }
     
+    private void OnDestroy() {
+        RemoteSettings.Updated -= RS_Updated;
+    }
+
     private void RS_Updated() {
         FetchRemote();
     }

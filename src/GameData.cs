@@ -224,8 +224,8 @@ public class GameData
     }
 
     /// <summary>
-    /// Null when CurrentWorldId has no entry in Worlds. Callers such as SetDistance and
-    /// CurrentSegmentId depend on a match existing.
+    /// Null when CurrentWorldId has no entry in Worlds. The CurrentSegmentId setter depends on a
+    /// match existing.
     /// </summary>
     [JsonIgnore]
     public WorldData CurrentWorld { get { return Worlds.Find(p => p.id == CurrentWorldId); } }
@@ -551,8 +551,12 @@ public class GameData
     public bool IsNextWorldAvailable()
     {
         var configList = ConfigData.Current.WorldsConfig.WorldConfigList;//список конфигов мира
-        // CurrentWorld must exist and have a config entry, or the final comparison dereferences
-        // null.
+        // With no current world there is no distance to unlock by.
+        if (CurrentWorld == null)
+        {
+            return false;
+        }
+        // CurrentWorld must have a config entry, or the final comparison dereferences null.
         var currentConfig = ConfigData.Current.WorldsConfig.WorldConfigList.Find(a => a.WorldId == CurrentWorld.id);
         // Worlds are expected to be numbered one after another, so the next world is always
         // CurrentWorldId + 1.

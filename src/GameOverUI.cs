@@ -40,11 +40,14 @@ public class GameOverUI : MonoBehaviour {
         // The double button reflects ad availability only at the moment the panel opens; it is not
         // checked again.
         buttonDoubleClick.interactable = BaiduAdManager.IsRewardVideoAvailable();
+        buttonCollect.interactable = true;
         // The rating dialog is offered from the second launch on.
         if(gameData.launchCount > 1)
             PELRINEX.AppRater.ShowRatingDialog();
     }
     void OnButtonClick(){
+        // The first press of either button pays; both stay off until the panel opens again.
+        buttonCollect.interactable = buttonDoubleClick.interactable = false;
         gameData.AddCoins(coins);
         animator.SetTrigger("hide");
         // Every third loss shows an interstitial on a plain collect. The double path never does.
@@ -56,6 +59,7 @@ public class GameOverUI : MonoBehaviour {
     }
 
     void OnDoubleButtonClick(){
+        buttonCollect.interactable = buttonDoubleClick.interactable = false;
         BaiduAdManager.ShowRewardedVideo((result) =>
         {
             if (result)

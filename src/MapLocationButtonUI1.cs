@@ -108,15 +108,15 @@ public class MapLocationButtonUI1 : MonoBehaviour
     }
 
     /// <summary>
-    /// The block is shown and then hidden again for any world above 1, so only world 1 or lower
-    /// keeps it visible when locked.
+    /// A locked world shows the distance that unlocks it; world 1 has no previous world and hides
+    /// the block.
     /// </summary>
     public void SetForLockedWorld()
     {
         icon.overrideSprite = null;
         button.interactable = false;
         distanceBlock.SetActive(true);
-        if (WorldId > 1)
+        if (WorldId <= 1)
         {
             distanceBlock.SetActive(false);
         }

@@ -290,7 +290,14 @@ public class OfflineReward : MonoBehaviour
 
     private void OnCheckRewardTimerElapsed(System.Object sender, ElapsedEventArgs e)
     {
-        RewardCheck();
+        // Elapsed runs on a thread-pool thread, and the check uses the engine, so it runs on the
+        // main loop.
+        MainThreadDispatcher.Post(_ => RewardCheck(), null);
+    }
+
+    void OnDestroy()
+    {
+        checkDailyTimer?.Dispose();
     }
 
     /// <summary>

@@ -78,6 +78,8 @@ public class PlayerCharacter : MonoBehaviour
                 playerCore.Stop();
                 break;
             case State.Finishing:
+                // With no taps left the speed may decay to zero, so Update can mark the race Finished.
+                playerCore.MinSpeed = 0;
                 break;
             case State.Finished:
                 playerCore.Stop();

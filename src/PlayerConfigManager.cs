@@ -18,7 +18,7 @@ public class PlayerConfigManager : MonoBehaviour
         manager.OnItemUpgraded += OnUpgradeSkills;
         GameData.Instance
             .ObserveEveryValueChanged(i => i.CurrentWorldId)
-            .Subscribe(a => ReapplySkills());
+            .Subscribe(a => ReapplySkills()).AddTo(this);
     }
 
     void OnDestroy()

@@ -40,10 +40,14 @@ public class SaveCameraScreen : MonoBehaviour {
     public void CaptureAndSave()
     {
         Texture2D texture = new Texture2D(renderTexture.width, renderTexture.height);
-        // ReadPixels reads from the active render texture, so that texture has to be set first.
+        // ReadPixels reads from the active render texture, so that texture has to be set first,
+        // and the one active before is set back after.
+        RenderTexture previous = RenderTexture.active;
         RenderTexture.active = renderTexture;
         texture.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
+        RenderTexture.active = previous;
         byte[] bytes = texture.EncodeToPNG();
+        Destroy(texture);
         // UTC ticks give each capture a distinct name. The path is relative to the working
         // directory.
         string name = "screen_" + System.DateTime.UtcNow.Ticks.ToString() + ".png";

@@ -86,7 +86,8 @@ public class TopDistanceIndicatorUI : MonoBehaviour
         try
         {
             // Segment objects are only ever added, never destroyed. Surplus children are hidden
-            // instead, so segmentsList stays in step with the children.
+            // instead, and the ones needed again are shown, so segmentsList stays in step with the
+            // children.
             if (SegmentsRoot.childCount < segments)
             {
                 int s = SegmentsRoot.childCount;
@@ -98,12 +99,9 @@ public class TopDistanceIndicatorUI : MonoBehaviour
                     segmentsList.Add(ch.GetComponent<Image>());
                 }
             }
-            else
+            for (var t = 0; t < SegmentsRoot.childCount; t++)
             {
-                for (var t = 0; t < SegmentsRoot.childCount; t++)
-                {
-                    SegmentsRoot.GetChild(t).gameObject.SetActive(t < segments);
-                }
+                SegmentsRoot.GetChild(t).gameObject.SetActive(t < segments);
             }
         }
         catch (System.Exception e)

@@ -27,7 +27,7 @@ public class TriesCountUI : MonoBehaviour
             // Polls the progress level every Update frame and redraws only when it changes. It
             // also fires once at start, because the third argument is false.
             item.ObserveEveryValueChanged(i => i.CurrentProgressLevel, FrameCountType.Update, false)
-            .Subscribe(Set);
+            .Subscribe(Set).AddTo(this);
         }
     }
 

@@ -56,19 +56,20 @@ public class TutorialUI : MonoBehaviour
 
         ShowMessage("TAP");
 
-        // Eases the time scale to 0 over 0.125 s instead of freezing abruptly. The tap wait below
-        // does not depend on game time.
+        // Eases the time scale to 0 over 0.125 s of real time (SetUpdate(true): the tween ignores
+        // the time scale it sets) instead of freezing abruptly. The tap wait below does not depend
+        // on game time.
         DOTween.To(() => Time.timeScale, (ts) =>
         {
             Time.timeScale = ts;
-        }, 0f, 0.125f);
+        }, 0f, 0.125f).SetUpdate(true);
 
         yield return new WaitUntil(() => Input.GetMouseButtonDown(0));
 
         DOTween.To(() => Time.timeScale, (ts) =>
         {
             Time.timeScale = ts;
-        }, 1f, 0.125f);
+        }, 1f, 0.125f).SetUpdate(true);
 
         ShowMessage("GOOD");
 
@@ -86,14 +87,14 @@ public class TutorialUI : MonoBehaviour
         DOTween.To(() => Time.timeScale, (ts) =>
         {
             Time.timeScale = ts;
-        }, 0f, 0.125f);
+        }, 0f, 0.125f).SetUpdate(true);
 
         yield return new WaitUntil(() => Input.GetMouseButtonDown(0));
 
         DOTween.To(() => Time.timeScale, (ts) =>
         {
             Time.timeScale = ts;
-        }, 1f, 0.125f);
+        }, 1f, 0.125f).SetUpdate(true);
 
         ShowMessage("PERFECT");
 

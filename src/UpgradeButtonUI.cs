@@ -39,14 +39,18 @@ public class UpgradeButtonUI : MonoBehaviour
         gameData.ObserveEveryValueChanged(a => a.Coins).Subscribe(a => UpdateView()).AddTo(gameObject);
         gameData.ObserveEveryValueChanged(a => a.CurrentWorld).Subscribe(a => UpdateItem()).AddTo(gameObject);
 
-        // This event handler is never removed, so the manager keeps a reference to this button
-        // after it is destroyed.
+        // Removed again in OnDestroy.
         gpManager.OnEnteringState += GpManager_OnEnteringState;
 
         UpdateView();
 
 
         gameData.ObserveEveryValueChanged(a => a.CurrentWorld).Subscribe(a => ShowChanges()).AddTo(gameObject);
+    }
+
+    private void OnDestroy()
+    {
+        gpManager.OnEnteringState -= GpManager_OnEnteringState;
     }
 
     private void UpdateItem()

@@ -37,6 +37,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RewardFallingDueWhileTheGameRunsShowsThePopup()
+        {
+            var s = new Session(Session.MadeSave(g =>
+            {
+                g.tutorialIsNeeded = false;
+                g.dailyReward.lastCollectedTime = DateTime.UtcNow.AddHours(-24).AddSeconds(2);
+                g.LastDailyActivity = DateTime.Now.AddMinutes(-30);
+                g.isDailyUpdateNeeded = false;
+            }));
+            Assert.DoesNotContain("UI/Daily", s.Screen);
+            System.Threading.Thread.Sleep(3000);
+            Assert.Contains("UI/Daily/DailyReward: 60", s.Do("wait 0.1"));
+        }
+
+        [Fact]
         public void NoPopupWhenNotDue()
         {
             var s = new Session(Session.MadeSave(g => g.tutorialIsNeeded = false));

@@ -19,13 +19,14 @@ namespace Game.Tests
             s.Do("sr Speed");
             Assert.Equal(100499, GameData.Instance.Coins);
             Assert.Equal(1, GameData.Instance.CurrentWorld.car.SpeedLevel);
+            Assert.Single(s.Log, l => l == "GameAnalytics: design Upgrade_Speed:1");
             s.Do("sr Advance");
             Assert.True(GameData.Instance.IsWorldUnlocked(2));
 
             s.Do("sr isEnabled true");
             s.Do("sr camPosY 20");
             s.Do("sr camRotX 30");
-            s.Do("wait 0.5");
+            s.Do("wait 40");
             var follow = Session.Find<CameraFollow>();
             Assert.Equal(20f, follow.DefaultMode.camPlayeroffset.y);
             Assert.Equal(30f, follow.transform.rotation.eulerAngles.x, 2);

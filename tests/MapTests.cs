@@ -19,6 +19,7 @@ namespace Game.Tests
             Assert.Contains("[World1]", map);
             Assert.Contains("[World2]", map);
             Assert.Contains("[World3 (off)]", map);
+            Assert.Contains("World3/DistanceBlock/Distance: " + ConfigData.Current.WorldsConfig.GetById(2).UnlockDistance, map);
             var locations = Session.Get<System.Collections.Generic.List<MapScreenUI1.MapLocation>>(Session.Find<MapScreenUI1>(), "locations");
             Assert.Equal(1f, locations[0].progressImage.fillAmount);
             Assert.Equal(0f, locations[1].progressImage.fillAmount);

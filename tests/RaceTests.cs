@@ -72,6 +72,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RaceEndsUnderpoweredWhenTheTapsRunOutShortOfTheLine()
+        {
+            var s = StartWithoutTutorial();
+            var manager = Session.Find<GamePlayManager>();
+            var player = Session.Find<PlayerCharacter>();
+            for (int tap = 0; tap < 4; tap++)
+            {
+                s.Do("tap");
+            }
+            Assert.Equal(PlayerCharacter.State.Finishing, player.CurrentState);
+            WaitForFinish(s);
+            Assert.Equal(GamePlayManager.FinishState.PlayerUnderpower, manager.FinishedState);
+            Assert.True(player.TravelDistance < manager.FinishLine);
+        }
+
+        [Fact]
         public void DoubleRewardPlaysTheVideoAndPaysTwice()
         {
             var s = StartWithoutTutorial();
@@ -79,7 +95,9 @@ namespace Game.Tests
             s.Do("tap");
             WaitForFinish(s);
             int reward = manager.EarnedCoins;
-            Assert.Contains("[Double]", s.Do("click Double"));
+            Assert.Contains("[Double]", s.Screen);
+            Assert.Contains("[Collect (off)]", s.Do("click Double"));
+            s.Do("click Collect");
             s.Do("wait 1.5");
             Assert.Equal(reward * 2, GameData.Instance.Coins);
             Assert.Contains(s.Log, l => l.Contains("video 163799 played"));
@@ -87,6 +105,7 @@ namespace Game.Tests
             s.Do("tap");
             UnityEngine.BaiduAds.BaiduAds.videoAd.Dispose();
             WaitForFinish(s);
+            Assert.Contains("[Collect]", s.Screen);
             Assert.Contains("[Double (off)]", s.Do("click Double"));
             s.Do("wait 1.5");
             Assert.Equal(reward * 2, GameData.Instance.Coins);

@@ -45,6 +45,11 @@ namespace Game.Tests
             Assert.True(GameData.Instance.IsWorldUnlocked(2));
             Assert.False(GameData.Instance.SetDistance(unlock + 50));
             Assert.Equal(2, GameData.Instance.Worlds.Count);
+
+            GameData.Instance.CurrentWorldId = 3;
+            Assert.False(GameData.Instance.SetDistance(9999));
+            Assert.True(GameData.Instance.SetDistance(0, true));
+            Assert.True(GameData.Instance.IsWorldUnlocked(4));
         }
 
         [Fact]

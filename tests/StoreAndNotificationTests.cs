@@ -84,6 +84,7 @@ namespace Game.Tests
             Assert.Equal(days.Length, LocalNotification.pending.Count);
             new Session(s.SaveFolder);
             Assert.Empty(LocalNotification.pending);
+            Assert.Equal(0, GameData.Instance.LastLocalNotificationId);
         }
     }
 }

@@ -10,6 +10,17 @@ namespace Game.Tests
     public class TrafficAndLayoutTests
     {
         [Fact]
+        public void ProgressBarShowsAgainTheSegmentsItHid()
+        {
+            new Session(Session.MadeSave(g => g.tutorialIsNeeded = false));
+            var indicator = Session.Find<TopDistanceIndicatorUI>();
+            indicator.SetSegments(3);
+            indicator.SetSegments(6);
+            Assert.Equal(6, indicator.SegmentsRoot.childCount);
+            Assert.All(indicator.SegmentsRoot.Cast<Transform>(), t => Assert.True(t.gameObject.activeSelf));
+        }
+
+        [Fact]
         public void RoadTilesRunTheirTrafficAndPropsThroughARace()
         {
             var s = new Session(Session.MadeSave(g => g.tutorialIsNeeded = false));

@@ -34,6 +34,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DestroyedMenuLabelsNoLongerFollowCoinsAndTries()
+        {
+            var s = new Session(Session.MadeSave(g => g.tutorialIsNeeded = false));
+            var coins = Session.Get<UnityEngine.UI.Text>(Session.Find<CoinsWalletUI>(), "coinsLabel");
+            var tries = Session.Find<TriesCountUI>().GetComponent<UnityEngine.UI.Text>();
+            UnityEngine.Object.Destroy(coins.gameObject);
+            UnityEngine.Object.Destroy(tries.gameObject);
+            s.Do("wait 0.1");
+            s.Do("sr Coins 500");
+            s.Do("sr Tries");
+            s.Do("wait 1.5");
+            Assert.Equal(4, Session.Find<PlayerCharacter>().PlayerCore.CurrentConfig.TapTries);
+            Assert.Equal(("0", "3"), (coins.text, tries.text));
+        }
+
+        [Fact]
         public void UpgradeIsRefusedAtTheSegmentLimit()
         {
             var s = new Session(Session.MadeSave(g =>

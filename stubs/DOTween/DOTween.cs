@@ -1,5 +1,6 @@
 // Replacement for the DOTween tweening library (DG.Tweening): float and int tweens, scale and
-// punch tweens, loops, callbacks. Tweens advance in a MonoBehaviour of their own by unscaled time.
+// punch tweens, loops, callbacks. Tweens advance in a MonoBehaviour of their own by game time, or
+// by unscaled time after SetUpdate(true).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,6 +22,7 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal TweenCallback onComplete;
         internal bool killed;
+        internal bool independentUpdate;
         internal Action<float> apply;
 
         public void Kill() => killed = true;
@@ -105,6 +107,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>With isIndependentUpdate the tween ignores Time.timeScale.</summary>
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            t.independentUpdate = isIndependentUpdate;
+            return t;
+        }
+
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             t.loops = loops;
@@ -168,7 +177,7 @@ namespace DG.Tweening
             {
                 try
                 {
-                    if (!t.Step(Time.unscaledDeltaTime))
+                    if (!t.Step(t.independentUpdate ? Time.unscaledDeltaTime : Time.deltaTime))
                     {
                         tweens.Remove(t);
                     }

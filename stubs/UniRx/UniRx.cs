@@ -227,6 +227,7 @@ namespace UniRx
     {
         private static MainThreadDispatcher instance;
         private readonly List<Func<bool>> work = new List<Func<bool>>();
+        private static readonly System.Collections.Concurrent.ConcurrentQueue<Action> posted = new System.Collections.Concurrent.ConcurrentQueue<Action>();
 
         internal static MainThreadDispatcher Instance
         {
@@ -250,8 +251,15 @@ namespace UniRx
             return new Disposable(() => live = false);
         }
 
+        /// <summary>Runs action(state) on the main loop's next frame; safe to call from any thread.</summary>
+        public static void Post(Action<object> action, object state) => posted.Enqueue(() => action(state));
+
         private void Update()
         {
+            while (posted.TryDequeue(out Action action))
+            {
+                work.Add(() => { action(); return false; });
+            }
             int count = work.Count;
             var done = new HashSet<Func<bool>>();
             for (int i = 0; i < count; i++)

@@ -206,6 +206,10 @@ namespace UnityEngine
             get { return m_Enabled; }
             set
             {
+                if (System.Threading.Thread.CurrentThread != Player.MainThread)
+                {
+                    throw new InvalidOperationException("set_enabled can only be called from the main thread.");
+                }
                 if (m_Enabled == value)
                 {
                     return;

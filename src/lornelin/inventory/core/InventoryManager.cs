@@ -52,8 +52,8 @@ namespace lornelin.inventory.core{
 		public bool Upgrade(System.Enum type){
 			InventoryItem item = GetByKey(type);
 
+			// The item raises the upgrade event itself.
 			bool res = item.Upgrade();
-			RaiseUpgradeEvent(type, res);
 
 			return res;
 		}
