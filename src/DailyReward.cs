@@ -14,8 +14,7 @@ public struct DailyReward{
         this.lastCollectedTime = newLastCollectedTime;
         dayNumber = 0;
         dailyRewardVal = 0;
-        // 24 hours in seconds.
-        timeToShiftCheck = 60.0 * 60.0 * 24.0;  
+        timeToShiftCheck = Constants.TimeConstants.SECONDS_IN_DAY;
     }
     private void Reset(){
         dayNumber = 0;
@@ -24,7 +23,7 @@ public struct DailyReward{
         lastCollectedTime = DateTime.UtcNow;
         dayNumber++;
         // Days run from 0 to 6, and collecting on day 6 wraps back to 0.
-        if (dayNumber >= 7) {
+        if (dayNumber >= Constants.TimeConstants.DAYS_IN_WEEK) {
             Reset();
         }
     }
@@ -37,22 +36,22 @@ public struct DailyReward{
         TimeSpan sinceLastCollected = DateTime.UtcNow - lastCollectedTime;
         // Under 24 hours since the last collection: not ready, and the remaining seconds become
         // the next check delay.
-        if(sinceLastCollected.TotalSeconds < 86400.0)
+        if(sinceLastCollected.TotalSeconds < Constants.TimeConstants.SECONDS_IN_DAY)
         {
-            timeToShiftCheck = 86400.0 - sinceLastCollected.TotalSeconds;
+            timeToShiftCheck = Constants.TimeConstants.SECONDS_IN_DAY - sinceLastCollected.TotalSeconds;
             return false;
         }
         var sinceLastActivity = DateTime.Now - GameData.Instance.LastDailyActivity;
         // A further wait of MinutesBettwenDailyReward since the last recorded activity is also
         // required.
         if (sinceLastActivity.TotalMinutes <= Constants.MinutesBettwenDailyReward){
-            timeToShiftCheck = (Constants.MinutesBettwenDailyReward - sinceLastActivity.TotalMinutes) * 60.0;
+            timeToShiftCheck = (Constants.MinutesBettwenDailyReward - sinceLastActivity.TotalMinutes) * Constants.TimeConstants.SEC_IN_MIN;
             return false;
         }
         
-        timeToShiftCheck = 86400.0;
+        timeToShiftCheck = Constants.TimeConstants.SECONDS_IN_DAY;
         // More than 48 hours since the last collection resets the streak to day 0.
-        if(sinceLastCollected.TotalSeconds > 86400.0 * 2)
+        if(sinceLastCollected.TotalSeconds > Constants.TimeConstants.SECONDS_IN_TWO_DAYS)
         {
             Reset();
         }

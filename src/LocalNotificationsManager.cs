@@ -70,7 +70,7 @@ public class LocalNotificationsManager : MonoBehaviour
             foreach (int comeBackDay in Constants.NotificationsReminders.kComeBackDays)
             {
                 // For example, 3 days gives 3 * 86400 = 259200 seconds.
-                int comeBackInSeconds = comeBackDay * 24 * 60 * 60;
+                int comeBackInSeconds = comeBackDay * Constants.TimeConstants.SECONDS_IN_DAY;
                 double timeSinceLastActivity =
                     (currentTime - gameData.FirstActivity).TotalSeconds;
                 // If FirstActivity was 1 day ago and the offset is 3 days, the delay is 259200 -
@@ -162,7 +162,8 @@ public class LocalNotificationsManager : MonoBehaviour
     private bool IsAllowedTime(double delay)
     {
         DateTime dateTime = DateTime.Now.AddSeconds(delay);
-        return dateTime.Hour >= 9 && dateTime.Hour < 21;
+        return dateTime.Hour >= Constants.NotificationsReminders.kPushLowerHourLimit &&
+               dateTime.Hour < Constants.NotificationsReminders.kPushHigherHourLimit;
     }
     
     /// <summary>
@@ -173,8 +174,10 @@ public class LocalNotificationsManager : MonoBehaviour
     private double GetAllowedDeltaTime(double delay)
     {
         DateTime dateTime = DateTime.Now.AddSeconds(delay);
-        DateTime allowedDateTime = dateTime.AddHours(dateTime.Hour < 9 ? 9 - dateTime.Hour :
-                                                          dateTime.Hour >= 21 ? (24 - dateTime.Hour) + 9 : 0);
+        DateTime allowedDateTime = dateTime.AddHours(dateTime.Hour < Constants.NotificationsReminders.kPushLowerHourLimit ?
+                                                          Constants.NotificationsReminders.kPushLowerHourLimit - dateTime.Hour :
+                                                          dateTime.Hour >= Constants.NotificationsReminders.kPushHigherHourLimit ?
+                                                          (Constants.NotificationsReminders.kHoursInDay - dateTime.Hour) + Constants.NotificationsReminders.kPushLowerHourLimit : 0);
         return (allowedDateTime - dateTime).TotalSeconds;
     }
 }

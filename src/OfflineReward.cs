@@ -276,7 +276,7 @@ public class OfflineReward : MonoBehaviour
         if (checkDailyTimer == null) return;
         checkDailyTimer.Stop();
         // Interval is in milliseconds. For example, 3600 s becomes 3,600,000 ms.
-        checkDailyTimer.Interval = GameData.Instance.dailyReward.timeToShiftCheck * 1000;  
+        checkDailyTimer.Interval = GameData.Instance.dailyReward.timeToShiftCheck * Constants.TimeConstants.MS_IN_SEC;
         checkDailyTimer.Start();
     }
 

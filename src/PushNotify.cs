@@ -61,15 +61,15 @@ public class PushNotify
         int hours = dateTimeNow.Hour;
         DateTime dateTimeNextDay = dateTimeNow.AddDays(1);
         DateTime targetDateTime = DateTime.Now;
-        if (hours < 9 || hours > 21)
+        if (hours < Constants.NotificationsReminders.kPushLowerHourLimit || hours > Constants.NotificationsReminders.kPushHigherHourLimit)
         {
             if (hours > 3)
             {
-                targetDateTime = dateTimeNextDay.Date.AddHours(9);
+                targetDateTime = dateTimeNextDay.Date.AddHours(Constants.NotificationsReminders.kPushLowerHourLimit);
             }
             else
             {
-                targetDateTime = dateTimeNextDay.Date.AddHours(21);
+                targetDateTime = dateTimeNextDay.Date.AddHours(Constants.NotificationsReminders.kPushHigherHourLimit);
             }
         }
         else
