@@ -17,8 +17,7 @@ public class CompetitorConfigManager : MonoBehaviour
 
     void Awake()
     {
-        PlayerCharacter pc = GetComponent<PlayerCharacter>();
-        config = pc.PlayerCore.CurrentConfig;
+        config = GetComponent<PlayerCharacter>().PlayerCore.CurrentConfig;
 
         // ObserveEveryValueChanged emits the current value right away, so both refreshes also run
         // once during Awake.

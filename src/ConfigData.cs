@@ -81,7 +81,6 @@ public class ConfigData {
         public UpgradeFormula Power;
         public UpgradeFormula Price;
         public float GetPrice(float level) {
-            var gameData = GameData.Instance;
             return PriceForLevel(Price.Calculate(StartPrice, level));
         }
         public float GetPower(float level) => Power.Calculate(StartPower, level);
@@ -92,9 +91,7 @@ public class ConfigData {
         public float StartPrice;
         public UpgradeFormula Price;
         public float GetPrice(float level) {
-            var gameData = GameData.Instance;
-            var val = Price.Calculate(StartPrice, level);
-            return PriceForLevel(val);
+            return PriceForLevel(Price.Calculate(StartPrice, level));
         }
     }
     
@@ -114,7 +111,6 @@ public class ConfigData {
         public UpgradeFormula Acc;
         public UpgradeFormula Price;
         public float GetPrice(float level) {
-            var gameData = GameData.Instance;
             return PriceForLevel(Price.Calculate(StartPrice, level));
         }
         public float GetAcc(float level) => Acc.Calculate(StartAcc, level);

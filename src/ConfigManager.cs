@@ -29,8 +29,7 @@ public class ConfigManager : MonoBehaviour
         // A missing resource makes configAsset null and this throws during Awake.
         var configAsset = Resources.Load<TextAsset>("TapRunConfig");
         Debug.LogWarning($"Get the config: {configAsset.text}", this);
-        var config = JsonConvert.DeserializeObject<ConfigData>(configAsset.text);
-        ConfigData.Current = config;
+        ConfigData.Current = JsonConvert.DeserializeObject<ConfigData>(configAsset.text);
     }
     
     public void FetchRemote() {
@@ -75,8 +74,7 @@ public class ConfigManager : MonoBehaviour
     private string LoadFromFile() {
         string filePath = Path.Combine(Application.persistentDataPath, filename);
         if (!File.Exists(filePath)) return null;
-        string result = File.ReadAllText(filePath);
-        return result;
+        return File.ReadAllText(filePath);
     }
 
     private bool ApplyConfigFromText(string text) {

@@ -37,9 +37,8 @@ public class GameUIManager : MonoBehaviour
 
     void SetFinish()
     {
-        float finishZ = manager.FinishLine;
         Vector3 pos = finishLine.position;
-        pos.z = finishZ;
+        pos.z = manager.FinishLine;
         finishLine.position = pos;
     }
 

@@ -218,7 +218,7 @@ public class MapScreenUI1 : MonoBehaviour
                     {
                         // Partial fill. For example, a MaxDistance of 300 with an UnlockDistance
                         // of 1200 gives a fill of 0.25.
-                        float t = (float)worldData.MaxDistance / (float)currentConfig.UnlockDistance;
+                        float t = (float)worldData.MaxDistance / currentConfig.UnlockDistance;
 
                         if (map.progressImage != null)
                         {
@@ -241,7 +241,7 @@ public class MapScreenUI1 : MonoBehaviour
             // world. It is clamped to 0..1 because MaxDistance can pass UnlockDistance.
             if (currentConfig != null && nextConfig == null && activeWorldId == currentConfig.WorldId)
             {
-                var t = Mathf.Clamp01((float)worldData.MaxDistance / (float)currentConfig.UnlockDistance);
+                var t = Mathf.Clamp01((float)worldData.MaxDistance / currentConfig.UnlockDistance);
 
                 if (map.progressImage != null)
                 {
@@ -284,13 +284,13 @@ public class MapScreenUI1 : MonoBehaviour
        scrollRect.normalizedPosition = new Vector2(0.5f, 
             activeWorldId == 5 ? 
             1 : 
-            (float)(activeWorldId - 1) / 5f);
+            (activeWorldId - 1) / 5f);
         
     }
 
     public void ScrollTo(int worldId)
     {
-        scrollRect.normalizedPosition = new Vector2(0.5f, (float)(worldId - 1) / 5f);
+        scrollRect.normalizedPosition = new Vector2(0.5f, (worldId - 1) / 5f);
     }
 
     
@@ -335,7 +335,7 @@ public class MapScreenUI1 : MonoBehaviour
                 if (i < locations.Count - 1)
                 {
                     rt.sizeDelta = new Vector2(Vector3.Distance(loc.locationButton.transform.position, locations[i+1].locationButton.transform.position), rt.sizeDelta.y);
-                    loc.progressLine.transform.position = (loc.locationButton.transform.position + locations[i + 1].locationButton.transform.position) / 2 + Vector3.down * 40f; ;
+                    loc.progressLine.transform.position = (loc.locationButton.transform.position + locations[i + 1].locationButton.transform.position) / 2 + Vector3.down * 40f;
 
                     var distPos1 = loc.locationButton.transform.position;
                     var distPos2 = locations[i + 1].locationButton.transform.position;
@@ -354,7 +354,7 @@ public class MapScreenUI1 : MonoBehaviour
                     {
                         loc.checkpoints.Add(
                             Instantiate(checkpointPrefab,
-                            Vector3.Lerp(loc.locationButton.transform.position, locations[i + 1].locationButton.transform.position, (float)cp / 5f) + Vector3.down * 40f,
+                            Vector3.Lerp(loc.locationButton.transform.position, locations[i + 1].locationButton.transform.position, cp / 5f) + Vector3.down * 40f,
                             Quaternion.identity,
                             loc.progressLine.transform));
                         cp++;

@@ -47,7 +47,7 @@ public class PlayerCoreEngine
         return TapLevelPub;
     }
 
-    public float CurrentSpeedNorm { get { return CurrentSpeed / (float)MaxSpeed; } }
+    public float CurrentSpeedNorm { get { return CurrentSpeed / MaxSpeed; } }
 
     public void Start(float normPower)
     {
@@ -108,18 +108,16 @@ public class PlayerCoreEngine
         }
         // A wobble of plus or minus 5 is added after the clamps. It can lower the speed below
         // MinSpeed, and in Finishing the result can be negative.
-        CurrentSpeed += Mathf.Sin(Time.time * phaseMult * 90 * Mathf.Deg2Rad) * 5; ;
+        CurrentSpeed += Mathf.Sin(Time.time * phaseMult * 90 * Mathf.Deg2Rad) * 5;
     }
 
     public float SimulateDistance()
     {
-        float result = 0f;
         // For example, at SpeedLevel 1 the max is 40.8 and the min is 20.4, so the median is 30.6.
-        float medianSpeed = ((float)CurrentConfig.GetMaxSpeed() + (float)CurrentConfig.GetMinSpeed()) * 0.5f;
-        float constTapsTime = (float)CurrentConfig.TimeToTap * (float)(CurrentConfig.TapTries - 1);
-        result = medianSpeed * constTapsTime + ((float)CurrentConfig.GoodAndPerfectTimer * (CurrentConfig.GetSpeedForPerfectZone())) * 
-            (float)(CurrentConfig.TapTries - 1);
-        return result;
+        float medianSpeed = (CurrentConfig.GetMaxSpeed() + CurrentConfig.GetMinSpeed()) * 0.5f;
+        float constTapsTime = CurrentConfig.TimeToTap * (CurrentConfig.TapTries - 1);
+        return medianSpeed * constTapsTime + (CurrentConfig.GoodAndPerfectTimer * CurrentConfig.GetSpeedForPerfectZone()) * 
+            (CurrentConfig.TapTries - 1);
     }
 
     public void Tap(ModelInputStatus inputState)

@@ -2,14 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
-
-
-
-
-
-
-
-
 public class Purchaser : MonoBehaviour, IStoreListener
 {
     string productId;

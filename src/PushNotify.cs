@@ -20,7 +20,7 @@ public class PushNotify
     public static void ScheduleOneMinuteAhead()
     {
         string message = "Don't forget to collect your offline bonus!";
-        LocalNotification.SendNotification(1, 60000, "Crashy Cops", message, new UnityEngine.Color32(byte.MaxValue, 68, 68, byte.MaxValue), true, true, true, string.Empty, (string)null, "default");        
+        LocalNotification.SendNotification(1, 60000, "Crashy Cops", message, new UnityEngine.Color32(255, 68, 68, 255), true, true, true, string.Empty, null, "default");        
     }
 
     public static void ScheduleOneDayAhead(int extraAdd=0)
@@ -32,9 +32,8 @@ public class PushNotify
         // The delay runs up to the target time from GetAcceptablePeriod; extraAdd is in minutes
         // and is turned into milliseconds.
         TimeSpan time = GetAcceptablePeriod() - DateTime.Now;
-        double minutes = time.TotalMinutes;
         double timeMS = time.TotalMilliseconds;
-        LocalNotification.SendNotification(1, (long)timeMS + (extraAdd*60000), "Crashy Cops", message, new UnityEngine.Color32(byte.MaxValue, 68, 68, byte.MaxValue), true, true, true, string.Empty, (string)null, "default");
+        LocalNotification.SendNotification(1, (long)timeMS + (extraAdd*60000), "Crashy Cops", message, new UnityEngine.Color32(255, 68, 68, 255), true, true, true, string.Empty, null, "default");
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class TopDistanceIndicatorUI : MonoBehaviour
 
             // The finish flag marks the end of the current segment. Segment index 1 out of 4 puts
             // it at 0.5 of the bar.
-            SetFinish((float)(manager.CurrentSegmentId + 1) / (float)segmentsCount);
+            SetFinish((float)(manager.CurrentSegmentId + 1) / segmentsCount);
 
             SetSegments(segmentsCount);
 

@@ -53,9 +53,7 @@ namespace lornelin.inventory.core{
 			InventoryItem item = GetByKey(type);
 
 			// The item raises the upgrade event itself.
-			bool res = item.Upgrade();
-
-			return res;
+			return item.Upgrade();
 		}
 	}
 }
