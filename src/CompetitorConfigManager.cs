@@ -12,8 +12,8 @@ public class CompetitorConfigManager : MonoBehaviour
     private PlayerCoreEngineConfig config;
 
     private int CompetitorLevel = 1;
-    private int w = 1;
-    private int s = 1;
+    private int worldId = 1;
+    private int segmentId = 1;
 
     void Awake()
     {
@@ -35,23 +35,23 @@ public class CompetitorConfigManager : MonoBehaviour
         ApplySkills();
     }
 
-    private void RefreshSkillsOnWorld(int w)
+    private void RefreshSkillsOnWorld(int worldId)
     {
-        this.w = w;
+        this.worldId = worldId;
         ReaplySkills();
     }
 
-    private void RefreshSkillsOnSegment(int s)
+    private void RefreshSkillsOnSegment(int segmentId)
     {
-        this.s = s;
+        this.segmentId = segmentId;
         ReaplySkills();
     }
 
     private void ReaplySkills()
     {
-        // w is 1-based and is indexed as w - 1; s is used as a 0-based index into the segment
-        // list.
-        CompetitorLevel = ConfigData.Current.WorldsConfig.WorldConfigList[w - 1].SegmentConfigList[s].EnemyLevel;
+        // worldId is 1-based and is indexed as worldId - 1; segmentId is used as a 0-based index
+        // into the segment list.
+        CompetitorLevel = ConfigData.Current.WorldsConfig.WorldConfigList[worldId - 1].SegmentConfigList[segmentId].EnemyLevel;
         ApplySkills();
     }
 

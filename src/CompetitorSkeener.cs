@@ -25,14 +25,14 @@ public class CompetitorSkeener : MonoBehaviour
     {
         manager.OnEnteringState += Manager_OnEnteringState;
 
-        RefreshSkin1();
+        SwapSkin();
     }
 
     private void Manager_OnEnteringState(GamePlayManager.State state)
     {
         if (state == GamePlayManager.State.Menu)
         {
-            RefreshSkin1();
+            SwapSkin();
         }
     }
 
@@ -48,7 +48,7 @@ public class CompetitorSkeener : MonoBehaviour
     /// <summary>
     /// Only the previously shown skin is hidden, so every other skin must start inactive.
     /// </summary>
-    private void RefreshSkin1()
+    private void SwapSkin()
     {
         skins[prevSkin].SetActive(false);
         prevSkin = skinId;

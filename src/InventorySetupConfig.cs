@@ -99,7 +99,7 @@ public class InventorySetupConfig : IStorageProxy, IPurchaseProxy, IServicesProv
         manager.OnItemUpgraded += Manager_OnItemUpgraded;
     }
 
-    private void Manager_OnItemUpgraded(InventoryManager manager, Enum type, bool isUpgradeNecessary)
+    private void Manager_OnItemUpgraded(InventoryManager manager, Enum type, bool status)
     {
 
         Analytic.UserUpgrade(type.ToString(), manager.GetByKey(type).GetCurrentProgressLevel());

@@ -251,7 +251,7 @@ public class MapScreenUI1 : MonoBehaviour
         }
 
         int index = 0;
-        int index2 = 0;
+        int checkpointIndex = 0;
         // This assumes every location has at least 5 checkpoints and that locations line up by
         // index with gameData.Worlds. An out-of-range index only logs which world (W) and slot (S)
         // failed, and the remaining dots are left unset.
@@ -259,23 +259,23 @@ public class MapScreenUI1 : MonoBehaviour
         {
             for (; index < gameData.Worlds.Count; index++)
             {
-                for (; index2 < 5; index2++)
+                for (; checkpointIndex < 5; checkpointIndex++)
                 {
                     // Dots 0..CurrentSegmentId are lit. For example, a CurrentSegmentId of 2
                     // lights 3 of the 5 dots.
-                    locations[index].checkpoints[index2].overrideSprite =
-                    index2 < gameData.Worlds[index].CurrentSegmentId + 1 ?
+                    locations[index].checkpoints[checkpointIndex].overrideSprite =
+                    checkpointIndex < gameData.Worlds[index].CurrentSegmentId + 1 ?
                     activeCheckpoint : null;
                 }
 
-                index2 = 0;
+                checkpointIndex = 0;
 
             }
 
         }
         catch
         {
-            Debug.LogErrorFormat(" W{0}S{1}", index, index2);
+            Debug.LogErrorFormat(" W{0}S{1}", index, checkpointIndex);
         }
 
        

@@ -164,13 +164,13 @@ public class TopDistanceIndicatorUI : MonoBehaviour
         // This skips the division until a finish distance greater than zero has been set.
         if (FinishLine > float.Epsilon)
         {
-            float value = player.TravelDistance / FinishLine;
+            float playerValue = player.TravelDistance / FinishLine;
 
-            SetPlayer(value);
+            SetPlayer(playerValue);
 
-            float value2 = competitor.TravelDistance / FinishLine;
+            float competitorValue = competitor.TravelDistance / FinishLine;
 
-            SetCompetitor(value2);
+            SetCompetitor(competitorValue);
         }
     }
 }

@@ -21,9 +21,9 @@ public class TriesLabelUI : MonoBehaviour
         {
             UpdateLabel();
         });    
-        player.StateChangeAsObservable().Subscribe((a) =>
+        player.StateChangeAsObservable().Subscribe((state) =>
         {
-            if(a == PlayerCharacter.State.Running)
+            if(state == PlayerCharacter.State.Running)
             {
                 label.enabled = true;
                 UpdateLabel();

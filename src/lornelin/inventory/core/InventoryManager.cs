@@ -27,7 +27,7 @@ namespace lornelin.inventory.core{
 			Empty = 0
 		}
 
-		public delegate void ItemUpgradedHandler(InventoryManager manager, System.Enum a, bool b);
+		public delegate void ItemUpgradedHandler(InventoryManager manager, System.Enum type, bool status);
 		public event ItemUpgradedHandler OnItemUpgraded;
 
 		public void RegisterInventory(InventoryItemInfo info){
