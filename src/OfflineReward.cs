@@ -285,7 +285,7 @@ public class OfflineReward : MonoBehaviour
         checkDailyTimer = new Timer();
         // One-shot timer; each check reschedules it through ReSetupTimer.
         checkDailyTimer.AutoReset = false;
-        checkDailyTimer.Elapsed += new ElapsedEventHandler(OnCheckRewardTimerElapsed);
+        checkDailyTimer.Elapsed += OnCheckRewardTimerElapsed;
     }
 
     private void OnCheckRewardTimerElapsed(System.Object sender, ElapsedEventArgs e)
